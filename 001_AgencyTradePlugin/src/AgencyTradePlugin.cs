@@ -681,6 +681,9 @@ namespace AgencyTradePlugin
                         // A failure while building the window is swallowed. myLoginedForm then
                         // keeps its old value, so the caller may get null or a disposed form.
                         mainForm = new TMainForm(true, this.tradeLibrary, ((int)TradeInterface.Zenvovel.DataVO.Identity.A).ToString("d"));
+                        mainForm.LockFormEvent += new EventHandler(mainForm_LockFormEvent);
+                        mainForm.KLineEvent += mainForm_KLineEvent;
+                        mainForm.MinLineEvent += mainForm_MinLineEvent;
                         //设置无边框模式
                         InterFace.TopLevel = false;
                         myLoginedForm = mainForm;
@@ -810,6 +813,7 @@ namespace AgencyTradePlugin
                     if (myLoginedForm != null)
                     {
                         TMainForm _tmpMainForm = (TMainForm)myLoginedForm;
+                        _tmpMainForm.SetSelCommodity(_sCommodityId, _sBuyPrice, _sSellPrice);
                     }
                 }
                 catch
