@@ -40,6 +40,7 @@ namespace Tests
             File.WriteAllText(settings, "<Configuration><Systems><CurEnvironmentKey>" + curEnvironmentKey + "</CurEnvironmentKey><Envrionment>默认环境:DefaultEnvironment</Envrionment><CurServer>" + curServer
                 + "</CurServer></Systems><Trade><IsWriteLog>true</IsWriteLog></Trade></Configuration>");
             ConfigurationInfo = new Configuration(settings);
+            File.Delete(settings);
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TradePlugin.xml"));
             HtConfigInfo["AgencyTrade"] = new PluginConfigInfo { XmlDoc = xmlDoc };
