@@ -422,9 +422,8 @@ namespace AgencyTradePlugin
                 }
                 else
                 {
-                    // A null response reaches this branch too, and reading RetMessage then throws.
-                    // The catch below replaces info with the exception message.
-                    info = "登录失败！" + tempLogonResponse.RetMessage;
+                    // A null response reaches this branch too, and is reported as no response.
+                    info = "登录失败！" + (tempLogonResponse == null ? "无响应" : tempLogonResponse.RetMessage);
                     return _bResult; 
                 }
             }
@@ -466,7 +465,7 @@ namespace AgencyTradePlugin
                 }
                 else
                 {
-                    info = "登录失败！" + result.RetMessage;
+                    info = "登录失败！" + (result == null ? "无响应" : result.RetMessage);
                 }
             }
             catch (Exception e)
@@ -507,7 +506,7 @@ namespace AgencyTradePlugin
                     chgPwdRequestVO.PasswordType = "0";
                 }
                 TradeInterface.Zenvovel.DataVO.ResponseVO result = tradeLibrary.ChangePwd(chgPwdRequestVO);
-                if (result.RetCode==0)
+                if (result != null && result.RetCode==0)
                 {
                             // Only an operator password change updates the password held in
                             // Global.
@@ -520,7 +519,7 @@ namespace AgencyTradePlugin
                 }
                 else
                 {
-                    info = "密码修改信息：失败！原因：" + result.RetMessage;
+                    info = "密码修改信息：失败！原因：" + (result == null ? "无响应" : result.RetMessage);
                 }
             }
             catch (Exception e)
@@ -614,7 +613,7 @@ namespace AgencyTradePlugin
                 }
                 else
                 {
-                    info = "注销失败！" + responseVO.RetMessage;
+                    info = "注销失败！" + (responseVO == null ? "无响应" : responseVO.RetMessage);
                 }
 
                 // The trading window is closed whether or not the server accepted the logoff.
@@ -678,8 +677,8 @@ namespace AgencyTradePlugin
                     setScreenSize();
                     try
                     {
-                        // A failure while building the window is swallowed. myLoginedForm then
-                        // keeps its old value, so the caller may get null or a disposed form.
+                        // A failure while building the window is reported in info, and the caller
+                        // gets null.
                         mainForm = new TMainForm(true, this.tradeLibrary, ((int)TradeInterface.Zenvovel.DataVO.Identity.A).ToString("d"));
                         mainForm.LockFormEvent += new EventHandler(mainForm_LockFormEvent);
                         mainForm.KLineEvent += mainForm_KLineEvent;
@@ -688,8 +687,10 @@ namespace AgencyTradePlugin
                         InterFace.TopLevel = false;
                         myLoginedForm = mainForm;
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        info = e.Message;
+                        return null;
                     }
                 
                 }
@@ -735,7 +736,9 @@ namespace AgencyTradePlugin
         /// </summary>
         private ScreenSize getScreenSize() {
             // The working area is measured for the screen that a new Form1 instance would occupy.
-            Rectangle borders = Screen.GetWorkingArea(new Form1());
+            Form1 form1 = new Form1();
+            Rectangle borders = Screen.GetWorkingArea(form1);
+            form1.Dispose();
             int width = borders.Width;  //取得屏幕宽度
             int hight = borders.Height; //取得屏幕高度
             ScreenSize screenSize = new ScreenSize();
@@ -848,11 +851,6 @@ namespace AgencyTradePlugin
         /// </summary>
         public void Dispose()
         {
-            //释放DLL对象
-            if (tradeLibrary != null)
-            {
-                tradeLibrary.Dispose();
-            }
             if (myPreLoginForm != null)
             {
                 
@@ -880,6 +878,11 @@ namespace AgencyTradePlugin
                 Boolean _bResult = Logoff(ref info);
                 if (!_bResult)
                     MELNOTOR.Log.Logger.wirte(MELNOTOR.Log.MsgType.Warning, myText + "注销用户时发生错误，错误信息：" + info);
+            }
+            //释放DLL对象
+            if (tradeLibrary != null)
+            {
+                tradeLibrary.Dispose();
             }
         }
         #endregion

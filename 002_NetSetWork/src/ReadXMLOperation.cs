@@ -82,8 +82,8 @@ namespace NetSetWork
 
         public void InitServerSetXml()
         {
-            // Any failure, including a missing file, node or attribute, is swallowed, leaving
-            // ipAdreessInfoList with the servers added before the error, possibly none.
+            // Any failure, including a missing file, node or attribute, is written to the log,
+            // leaving ipAdreessInfoList with the servers added before the error, possibly none.
             try
             {
                 string serverName = string.Empty;
@@ -172,6 +172,7 @@ namespace NetSetWork
             }
             catch (Exception ex)
             {
+                MELNOTOR.Log.Logger.wirte(MELNOTOR.Log.MsgType.Error, "读取服务器信息失败：" + ex.Message);
             }
         }
 
