@@ -314,10 +314,6 @@ namespace AgencyTradePlugin
                 strHttp = xeTrade.SelectSingleNode("Http").InnerText.Trim();
             if (xeTrade.SelectSingleNode("CommunicationUrl") != null)
                 _sCommunicationUrl = xeTrade.SelectSingleNode("CommunicationUrl").InnerText.Trim();
-            if (xeTrade.SelectSingleNode("AllServer") != null)
-                xeTrade.SelectSingleNode("AllServer").InnerText.Trim();
-            if (xeTrade.SelectSingleNode("AllServer/ServerIntfos") != null)
-                xeTrade.SelectSingleNode("AllServer/ServerIntfos").InnerText.Trim();
 
             // The DisplayTypes value is parsed as an integer and cast to the enum. Non-numeric
             // text throws.
@@ -339,7 +335,7 @@ namespace AgencyTradePlugin
             {
                 // Every child of AllServer must have a numeric Type attribute. A missing attribute
                 // or a non-numeric value throws, which stops Initialize.
-                if (_iCurServer == Int32.Parse(_xn.Attributes["Type"].Value.ToString()))
+                if (_iCurServer == Int32.Parse(_xn.Attributes["Type"].Value))
                 {
                     if (_xn.SelectSingleNode("CurServer") != null)
                         _sCurServer = _xn.SelectSingleNode("CurServer").InnerText.Trim();
@@ -355,7 +351,7 @@ namespace AgencyTradePlugin
                         // Next(n) returns 0..n-1, where n is the child count minus one, so it
                         // covers every server entry after the first child. With 4 children,
                         // r.Next(3) returns 0..2, which maps to ChildNodes[1..3].
-                        _iServerGetWayNo = r.Next(((XmlNode)_xn).ChildNodes.Count - 1);
+                        _iServerGetWayNo = r.Next(_xn.ChildNodes.Count - 1);
                     }
                     // ChildNodes[0] is not a server entry, so the chosen index is shifted by one.
                     // For example, CurServer "0" selects ChildNodes[1], and CurServer "2" selects
@@ -765,8 +761,7 @@ namespace AgencyTradePlugin
         }
 
         private void setScreenSize() {
-            ScreenSize screenSize = new ScreenSize() ;
-            screenSize = getScreenSize();
+            ScreenSize screenSize = getScreenSize();
             setSize(screenSize);
         
         }

@@ -86,9 +86,6 @@ namespace NetSetWork
             // leaving ipAdreessInfoList with the servers added before the error, possibly none.
             try
             {
-                string serverName = string.Empty;
-                string safePort = string.Empty;
-                string quotePort = string.Empty;
                 XmlDocument Xmldoc = new XmlDocument();
                 Xmldoc.Load(ServerSetXML);
                 XmlElement rootNode = (XmlElement)Xmldoc.SelectSingleNode("Root");
@@ -149,8 +146,7 @@ namespace NetSetWork
                     XmlNode AllServerNode = eSection.SelectSingleNode("AllServer");
                     foreach (XmlNode ServerTypeNode in AllServerNode.ChildNodes)
                     {
-                        string serverType = ServerTypeNode.Attributes["Type"].Value.ToString();
-                        int Port = Tools.StrToInt(quotePort);
+                        string serverType = ServerTypeNode.Attributes["Type"].Value;
                         // The loop starts at the second child, so the first child of each
                         // server-type node is never read as a server entry; a node with zero or
                         // one child adds nothing.
@@ -162,8 +158,7 @@ namespace NetSetWork
                             IPAderrssItem.Type = serverType;
                             IPAderrssItem.ipName = serverInfoNode.SelectSingleNode("ServerName").InnerText;
                             IPAderrssItem.ipAdreess = serverInfoNode.SelectSingleNode("IPAddress").InnerText;
-                            // The port comes from SafePort; the Port value computed above is not
-                            // used.
+                            // The port comes from SafePort.
                             IPAderrssItem.port = Tools.StrToInt(serverInfoNode.SelectSingleNode("SafePort").InnerText);
                             ipAdreessInfoList.Add(IPAderrssItem);
                         }
