@@ -104,12 +104,12 @@ namespace NetSetWork
                 // Environments are listed as "label:key" pairs separated by '|'; only the part
                 // after the colon is compared with the chosen key, and an entry without a colon
                 // throws.
-                String systemSetString = systemSet["Envrionment"].ToString();
-                String[] systemSetString2 = systemSetString.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (String s in systemSetString2)
+                String environments = systemSet["Envrionment"].ToString();
+                String[] environmentPairs = environments.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (String s in environmentPairs)
                 {
-                    String s2 = s.Split(new char[] { ':' })[1];
-                    if (dealFrontKey.Equals(s2))
+                    String environmentKey = s.Split(new char[] { ':' })[1];
+                    if (dealFrontKey.Equals(environmentKey))
                     {
                         exists = true;
                         break;
